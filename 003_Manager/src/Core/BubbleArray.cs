@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Core
+{
+    public class BubbleArray : ScriptableObject
+    {
+        public List<Bubble> bubbleList;
+    }
+}
