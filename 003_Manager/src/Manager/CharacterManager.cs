@@ -32,12 +32,12 @@ namespace Manager {
         /// Front of the queue is always the oldest flying prompt, so ExceedDecision and QTEDecision
         /// only ever judge Peek().
         /// </summary>
-        public Queue<GameObject> characterQueen;
+        public Queue<GameObject> characterQueen = new Queue<GameObject>();
         /// <summary>
         /// Holds the unanswered Normal-mode prompts in spawn order; Space is judged only once this
         /// is empty.
         /// </summary>
-        public Queue<GameObject> characterUIQueen;
+        public Queue<GameObject> characterUIQueen = new Queue<GameObject>();
 
 
         public GameObject perfectQTE;
@@ -94,8 +94,6 @@ namespace Manager {
         {
             combo = 0;
             gameModel = EGameModel.Normal;
-            characterQueen = new Queue<GameObject>();
-            characterUIQueen = new Queue<GameObject>();
 
             // 获取bounds
             if (perfectQTE.GetComponent<BoxCollider2D>() != null)
