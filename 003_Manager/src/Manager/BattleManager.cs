@@ -254,15 +254,18 @@ namespace Manager{
         }
 
         /// <summary>
-        /// The Start state launches the people spawn loop. Calling a start method twice without an
-        /// EndGame in between leaves two loops running.
+        /// The Start state launches the people spawn loop, stopping the one already running.
         /// </summary>
         private void OnGameStateChange(EGameState state)
         {
             _animatorT.SetInteger("Consensus",_consensus);
             if (state == EGameState.Start)
             {
-                StartCoroutine(PeopleAction());
+                if (_peopleActionCoroutine != null)
+                {
+                    StopCoroutine(_peopleActionCoroutine);
+                }
+                _peopleActionCoroutine = StartCoroutine(PeopleAction());
             }
             
         }
@@ -402,6 +405,7 @@ namespace Manager{
 
         private bool _wlLock = false;
         private Coroutine _finishCheckCoroutine;
+        private Coroutine _peopleActionCoroutine;
         private void CheckState()
         {
             // 未开启终局判定锁，且当前气泡度低于0% 或者 大于100%

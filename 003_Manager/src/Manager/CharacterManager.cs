@@ -429,9 +429,8 @@ namespace Manager {
         }
 
         /// <summary>
-        /// The marker has passed the end zone without a Space press. The miss is applied once
-        /// unconditionally and again inside the Chongkai branch, so outside Chongkai it counts
-        /// twice.
+        /// The marker has passed the end zone without a Space press: a miss, or a restart while
+        /// Chongkai is on.
         /// </summary>
         private void ExceedTimeDecision()
         {
@@ -439,13 +438,6 @@ namespace Manager {
             {
                 if (pointGo.transform.position.x >= timeExitQTE.bounds.max.x)
                 {
-                    MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
-                    missing.GetComponent<Animator>().SetTrigger("active");
-                    BattleManager.INSTANCE.AddBubble(false, 2);
-                    combo = 0;
-                    
-                    Destroy(pointGo);
-                    Refesh();
                     if (Chongkai == false)
                     {
                         MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
