@@ -1,0 +1,279 @@
+using System;
+using System.IO;
+using System.Linq;
+using Core;
+using Example;
+using Manager;
+using UnityEngine;
+using Xunit;
+using static Tests.Play;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>The match: its start, the crowd, the meter, the end, the buttons and the data.</summary>
+    public class MatchTests
+    {
+        [Fact]
+        public void StarGameAndLessonResetTheMatch()
+        {
+            Match();
+            Perfect();
+            Do("key T");
+            Earn(0);
+            Spawn(1001);
+            Do("button AddConsensus");
+
+            Do("button StarGame");
+            Assert.Equal(50, Battle.Consensus);
+            Assert.Equal(0, Battle.Round);
+            Assert.Equal(0, Battle.TaleCount);
+            Assert.Equal("0", Scenes.taleCount.text);
+            Assert.Equal(new[] { 0, 0, 0 }, Battle.itemCount);
+            Assert.Empty(Bubbles);
+            Assert.False(Battle.lesson.activeSelf);
+
+            Do("button AddConsensus");
+            Do("button Lesson");
+            Assert.True(Battle.lesson.activeSelf);
+            Assert.Equal(50, Battle.Consensus);
+        }
+
+        [Fact]
+        public void OneSpawnLoopAfterLessonAndRestarts()
+        {
+            Scene();
+            Do("button Lesson");
+            Do("button StarGame");
+            Do("button Restart");
+            Battle.AddBubble(true, 100);
+            Do("wait 2");
+
+            Assert.InRange(100 - Battle.TaleCount, 3, 4);
+        }
+
+        [Fact]
+        public void TheCrowdFiresQueuedWords()
+        {
+            Match();
+            Perfect();
+            Assert.True(Until(() => Bubbles.Length > 0, 20));
+            var tale = Bubbles.Single();
+            var data = DataCenter.GetBubbleByID(Field<int>(tale, "_bubbleID"));
+            Assert.True(data.isTale);
+            Assert.Equal(1, Battle.TaleCount);
+            Assert.Contains(tale.transform.position.x, new[] { -8f, -4f, 0f, 4f });
+            Assert.Equal(1, tale.transform.position.y, 3);
+            Assert.Equal(Color.red, Field<SpriteRenderer>(tale, "_borderSprite").color);
+            Assert.Equal(data.info, Field<TMPro.TMP_Text>(tale, "_text").text);
+            string[] sprites = { "CircleBubble", "RectBubble", "BoomBubble", "CloudBubble" };
+            Assert.Equal(sprites[(int)data.bubbleType], Field<SpriteRenderer>(tale, "_fillSprite").sprite.name);
+
+            // A run-out marker queues kind words: green, from the shared spawn point.
+            Assert.True(Until(() => Bubbles.Any(b => !b.IsTale), 20));
+            var kind = Bubbles.First(b => !b.IsTale);
+            Assert.Equal(Color.green, Field<SpriteRenderer>(kind, "_borderSprite").color);
+            Assert.Equal(0, kind.transform.position.x, 3);
+        }
+
+        [Fact]
+        public void BonusBubblesAreYellowWithMoreHitPoints()
+        {
+            Match();
+            Battle.BonousBubble(5);
+            var bubble = Bubbles.Single();
+            Assert.Equal(5, bubble.Hp);
+            Assert.Equal(GameConstant.BONOUS_BUBBLE_ID, Field<int>(bubble, "_bubbleID"));
+            Assert.Equal(Color.yellow, Field<SpriteRenderer>(bubble, "_borderSprite").color);
+            Assert.Equal(Color.yellow, Field<SpriteRenderer>(bubble, "_fillSprite").color);
+        }
+
+        [Fact]
+        public void ATaleReachingTheLargeBubbleLowersTheConsensus()
+        {
+            Match();
+            Perfect();
+            Assert.True(Until(() => Bubbles.Any(b => b.IsTale && b.transform.position.y > 4), 20));
+            var tale = Bubbles.First(b => b.IsTale && b.transform.position.y > 4);
+            int id = Field<int>(tale, "_bubbleID"), consensus;
+            string screen;
+            do
+            {
+                consensus = Battle.Consensus;
+                screen = Do("wait 0");
+            } while (tale != null);
+
+            // Kind words that land in the same frame add 10 each.
+            int kind = Sounds(screen).Count(s => s == "LargeBubbleSmaller_Bubble");
+            Assert.Equal(consensus - (id == GameConstant.BONOUS_BUBBLE_ID ? 20 : 10) + 10 * kind, Battle.Consensus);
+            Assert.Contains("LargeBubbleBigger_Bubble", Sounds(screen));
+            var explosions = Object.FindObjectsOfType<effectboom>();
+            Assert.NotEmpty(explosions);
+            Do("wait 0.5");
+            Assert.All(explosions, explosion => Assert.True(explosion == null));
+        }
+
+        [Fact]
+        public void KindWordsRaiseAndTheBonusTaleLowersTwice()
+        {
+            Match();
+            Spawn(1001, 1, -8);
+            Spawn(1004, 1, 4);
+            Do("wait 1");
+            Assert.Equal(60, Battle.Consensus);
+            Do("wait 2");
+            Assert.Equal(40, Battle.Consensus);
+        }
+
+        [Fact]
+        public void TheMeterFollowsTheConsensus()
+        {
+            Match();
+            Do("button AddConsensus");
+            Assert.Equal(60 / 101f, Scenes.meter.normalizedTime, 4);
+            Assert.Equal(60, Scenes.consensusAnimator.integers["Consensus"]);
+            Assert.Equal("Music2", VolumeManager.Instance.audioMusicSource.clip.name);
+            Do("button AddConsensus");
+            Assert.Equal("Music3", VolumeManager.Instance.audioMusicSource.clip.name);
+        }
+
+        [Fact]
+        public void MusicBandsAndTheMetersClamps()
+        {
+            Match();
+            foreach (var (consensus, band) in new[] { (20, 0), (21, 1), (40, 1), (41, 2), (60, 2), (61, 3), (80, 3), (81, 4) })
+            {
+                Battle.AddConsensus(consensus - Battle.Consensus);
+                Assert.Equal("Music" + band, VolumeManager.Instance.audioMusicSource.clip.name);
+            }
+
+            Battle._consensus = 150;
+            Do("wait 0");
+            Assert.Equal(100 / 101f, Scenes.meter.normalizedTime, 4);
+            Battle._consensus = -10;
+            Do("wait 0");
+            Assert.Equal(0, Scenes.meter.normalizedTime);
+        }
+
+        [Fact]
+        public void TheDefenderWinsAfterTenAndAHalfSecondsAtTheTop()
+        {
+            Match();
+            Perfect();
+            while (Battle.Consensus < 100)
+                Do("button AddConsensus");
+            Assert.Equal(Color.green, Scenes.taleCount.color);
+            Assert.True(Battle.greenWin.activeSelf);
+
+            // The defender pops the queued tales as they come, so the meter stays at the top.
+            for (int frame = 0; frame < 10.4f * 60; frame++)
+                if (Bubbles.FirstOrDefault(b => b.IsTale) is var tale && tale != null)
+                    Click(tale);
+                else
+                    Do("wait 0");
+            Assert.False(Scenes.endUI.activeSelf);
+            Do("wait 0.2");
+            Assert.True(Scenes.endUI.activeSelf);
+            Assert.Equal("房管胜利", Scenes.videoTitle.text);
+            Assert.Equal("LoseClip", Scenes.videoPlayer.clip.name);
+            Assert.True(Scenes.videoPlayer.isPlaying);
+            Assert.Equal(1, Time.timeScale);
+            Do("wait 1");
+            Assert.Equal(0, Time.timeScale);
+        }
+
+        [Fact]
+        public void TheEndTimerNeedsTheMeterToStayAtAnEnd()
+        {
+            // Back into 1..99 before 10.5 s: no end (kind words take longer than that to reach 100 again).
+            Match();
+            Perfect();
+            while (Battle.Consensus < 100)
+                Do("button AddConsensus");
+            Do("wait 1");
+            Battle.AddConsensus(-50);
+            Do("wait 10");
+            Assert.False(Scenes.endUI.activeSelf);
+
+            // At 0 or below the attacker wins.
+            Match();
+            Perfect();
+            Battle.AddConsensus(-200);
+            Do("wait 0");
+            Assert.Equal(Color.red, Scenes.taleCount.color);
+            Assert.True(Battle.redWin.activeSelf);
+            var screen = Do("wait 10.6");
+            Assert.True(Scenes.endUI.activeSelf);
+            Assert.Equal("水军胜利", Scenes.videoTitle.text);
+            Assert.Equal("WinClip", Scenes.videoPlayer.clip.name);
+            Assert.Contains("Boom_Bubble", Sounds(screen));
+        }
+
+        [Fact]
+        public void PauseContinueAndRestart()
+        {
+            Match();
+            Do("button Pause");
+            Assert.Equal(0, Time.timeScale);
+            float x = MarkerX;
+            Do("wait 1");
+            Assert.Equal(x, MarkerX);
+
+            Do("button Continue");
+            Assert.Equal(1, Time.timeScale);
+            Do("wait 0.1");
+            Assert.True(MarkerX > x);
+
+            Do("button AddConsensus");
+            Do("button Restart");
+            Assert.Equal(50, Battle.Consensus);
+        }
+
+        [Fact]
+        public void VolumeSlidersSetTheMixerAndAreKept()
+        {
+            string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+            Scene(prefs);
+            Do("slider Master 0.5");
+            Do("slider Music 0.1");
+            Do("slider SFX 0.01");
+            var mixer = VolumeManager.Instance.mainMixer.values;
+            Assert.Equal(20 * Math.Log10(0.5), mixer["Master"], 3);
+            Assert.Equal(-20, mixer["Music"], 3);
+            Assert.Equal(-40, mixer["SFX"], 3);
+            Assert.Equal(-40, mixer["VoiceOver"], 3);
+
+            Scene(prefs);
+            Do("wait 0");
+            Assert.Equal(0.5f, VolumeManager.Instance.masterVolumeSlider.value);
+            Assert.Equal(-20, VolumeManager.Instance.mainMixer.values["Music"], 3);
+        }
+
+        [Fact]
+        public void PublicCalls()
+        {
+            Match();
+            for (int i = 0; i < 6; i++)
+                Do("button AddConsensus");
+            Assert.Equal(100, Battle.Consensus);
+
+            Do("button PlayVideo");
+            Assert.True(Scenes.videoPlayer.isPlaying);
+            Do("button StopMusic");
+            Assert.False(VolumeManager.Instance.audioMusicSource.isPlaying);
+            Do(Wrong(Prompts[0]));
+            Assert.True(VolumeManager.Instance.audioSoundSource.isPlaying);
+            Do("button StopSFX");
+            Assert.False(VolumeManager.Instance.audioSoundSource.isPlaying);
+        }
+
+        [Fact]
+        public void BubblesLoadFromDataAndAnUnknownIdThrows()
+        {
+            Assert.Equal(8, DataCenter.BubbleCount);
+            Assert.True(DataCenter.GetBubbleByID(GameConstant.BONOUS_BUBBLE_ID).isTale);
+            Assert.False(DataCenter.SpawnRandomBubble(false).isTale);
+            Assert.Contains("9999", Assert.Throws<Exception>(() => DataCenter.GetBubbleByID(9999)).Message);
+        }
+    }
+}
