@@ -115,7 +115,7 @@ namespace Example
                 ("_animator", meter),
                 ("_largeBubble", largeBubble),
                 ("_endUI", endUI),
-                ("_goodWordSpawnPos", Make("GoodWordSpawnPos", null, 0, 1).transform),
+                ("_goodWordSpawnPos", Make("GoodWordSpawnPos", null, -10, 1).transform),
                 ("_goodWordCountText", goodWordCount),
                 ("_taleCountText", taleCount),
                 ("_itemA", Add<Animator>("ItemAnimator")),
