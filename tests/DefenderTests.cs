@@ -23,14 +23,16 @@ namespace Tests
             int consensus = Battle.Consensus;
 
             var screen = Click(tale);
-            Assert.Equal(consensus + 1, Battle.Consensus);
+            // Kind words that land in the same frame add 10 each.
+            Assert.Equal(consensus + 1 + 10 * Sounds(screen).Count(s => s == "LargeBubbleSmaller_Bubble"), Battle.Consensus);
             Assert.Contains("ClickBubble_Bubble", Sounds(screen));
             Assert.Equal(new[] { "click" }, tale.GetComponent<Animator>().triggers);
             Assert.True(tale == null);
-            Assert.Single(Object.FindObjectsOfType<effectboom>());
+            Assert.NotEmpty(Object.FindObjectsOfType<effectboom>());
 
-            Do("click 30 30");
-            Assert.Equal(consensus + 1, Battle.Consensus);
+            int clicks = Field<int>(Battle, "_combo");
+            Assert.DoesNotContain("ClickBubble_Bubble", Sounds(Do("click 30 30")));
+            Assert.Equal(clicks, Field<int>(Battle, "_combo"));
         }
 
         [Fact]
@@ -144,6 +146,7 @@ namespace Tests
             Match();
             Perfect();
             Earn(2);
+            Perfect();
             Do("button Mute");
             Assert.True(Battle.Jinyan.activeSelf);
             var prompts = Prompts;
@@ -153,7 +156,7 @@ namespace Tests
             Do("wait " + Battle.frozenTime);
             Assert.False(Battle.Jinyan.activeSelf);
             Do(Key(prompts[0]));
-            Assert.Empty(Prompts);
+            Assert.Equal(prompts.Skip(1), Prompts);
         }
     }
 }

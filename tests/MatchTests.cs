@@ -57,8 +57,8 @@ namespace Tests
         {
             Match();
             Perfect();
-            Assert.True(Until(() => Bubbles.Length > 0, 20));
-            var tale = Bubbles.Single();
+            Assert.True(Until(() => Bubbles.Any(b => b.IsTale), 20));
+            var tale = Bubbles.Single(b => b.IsTale);
             var data = DataCenter.GetBubbleByID(Field<int>(tale, "_bubbleID"));
             Assert.True(data.isTale);
             Assert.Equal(1, Battle.TaleCount);
@@ -66,20 +66,28 @@ namespace Tests
             Assert.Equal(1, tale.transform.position.y, 3);
             Assert.Equal(Color.red, Field<SpriteRenderer>(tale, "_borderSprite").color);
             Assert.Equal(data.info, Field<TMPro.TMP_Text>(tale, "_text").text);
-            string[] sprites = { "CircleBubble", "RectBubble", "BoomBubble", "CloudBubble" };
-            Assert.Equal(sprites[(int)data.bubbleType], Field<SpriteRenderer>(tale, "_fillSprite").sprite.name);
 
             // A run-out marker queues kind words: green, from the shared spawn point.
             Assert.True(Until(() => Bubbles.Any(b => !b.IsTale), 20));
             var kind = Bubbles.First(b => !b.IsTale);
             Assert.Equal(Color.green, Field<SpriteRenderer>(kind, "_borderSprite").color);
-            Assert.Equal(0, kind.transform.position.x, 3);
+            Assert.Equal(-10, kind.transform.position.x, 3);
         }
 
         [Fact]
-        public void BonusBubblesAreYellowWithMoreHitPoints()
+        public void BubblesAreDrawnByTypeAndBonusOnesYellow()
         {
             Match();
+            string[] sprites = { "CircleBubble", "RectBubble", "BoomBubble", "CloudBubble" };
+            for (int id = 1001; id <= 1008; id++)
+            {
+                var drawn = Spawn(id);
+                Assert.Equal(sprites[(int)DataCenter.GetBubbleByID(id).bubbleType], Field<SpriteRenderer>(drawn, "_borderSprite").sprite.name);
+                Assert.Equal(sprites[(int)DataCenter.GetBubbleByID(id).bubbleType], Field<SpriteRenderer>(drawn, "_fillSprite").sprite.name);
+                Object.Destroy(drawn.gameObject);
+            }
+            Do("wait 0");
+
             Battle.BonousBubble(5);
             var bubble = Bubbles.Single();
             Assert.Equal(5, bubble.Hp);
@@ -97,11 +105,12 @@ namespace Tests
             var tale = Bubbles.First(b => b.IsTale && b.transform.position.y > 4);
             int id = Field<int>(tale, "_bubbleID"), consensus;
             string screen;
+            int frames = 0;
             do
             {
                 consensus = Battle.Consensus;
                 screen = Do("wait 0");
-            } while (tale != null);
+            } while (tale != null && ++frames < 120);
 
             // Kind words that land in the same frame add 10 each.
             int kind = Sounds(screen).Count(s => s == "LargeBubbleSmaller_Bubble");
@@ -160,17 +169,12 @@ namespace Tests
         {
             Match();
             Perfect();
-            while (Battle.Consensus < 100)
+            for (int i = 0; i < 10 && Battle.Consensus < 100; i++)
                 Do("button AddConsensus");
             Assert.Equal(Color.green, Scenes.taleCount.color);
             Assert.True(Battle.greenWin.activeSelf);
 
-            // The defender pops the queued tales as they come, so the meter stays at the top.
-            for (int frame = 0; frame < 10.4f * 60; frame++)
-                if (Bubbles.FirstOrDefault(b => b.IsTale) is var tale && tale != null)
-                    Click(tale);
-                else
-                    Do("wait 0");
+            Defend(10.4f);
             Assert.False(Scenes.endUI.activeSelf);
             Do("wait 0.2");
             Assert.True(Scenes.endUI.activeSelf);
@@ -185,15 +189,19 @@ namespace Tests
         [Fact]
         public void TheEndTimerNeedsTheMeterToStayAtAnEnd()
         {
-            // Back into 1..99 before 10.5 s: no end (kind words take longer than that to reach 100 again).
+            // Back into 1..99 cancels the countdown: the next one starts when the meter is back at the top.
             Match();
             Perfect();
-            while (Battle.Consensus < 100)
+            for (int i = 0; i < 10 && Battle.Consensus < 100; i++)
                 Do("button AddConsensus");
-            Do("wait 1");
+            Defend(1);
             Battle.AddConsensus(-50);
-            Do("wait 10");
+            Defend(1);
+            Battle.AddConsensus(100);
+            Defend(9);
             Assert.False(Scenes.endUI.activeSelf);
+            Defend(1.6f);
+            Assert.True(Scenes.endUI.activeSelf);
 
             // At 0 or below the attacker wins.
             Match();

@@ -110,6 +110,16 @@ namespace Tests
         public static string Click(BubbleInstance bubble) =>
             Do(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", bubble.transform.position.x, bubble.transform.position.y));
 
+        /// <summary>Lets the game run while the defender pops each tale as it comes.</summary>
+        public static void Defend(float seconds)
+        {
+            for (int frame = 0; frame < seconds * 60; frame++)
+                if (Bubbles.Where(b => b.IsTale).OrderBy(b => -b.transform.position.y).FirstOrDefault() is var tale && tale != null)
+                    Click(tale);
+                else
+                    Do("wait 0");
+        }
+
         /// <summary>Clicks tales of five hit points until the item's stock reaches count.</summary>
         public static void Earn(int item, int count = 1)
         {
