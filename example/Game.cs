@@ -78,7 +78,8 @@ namespace Example
 
         static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-        static object Field(object target, string name) =>
+        /// <summary>Reads a serialized field that no script hands out.</summary>
+        public static object Field(object target, string name) =>
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
         static string Format(float value) => value.ToString("0.##", CultureInfo.InvariantCulture);

@@ -169,8 +169,7 @@ namespace Tests
         {
             Match();
             Perfect();
-            for (int i = 0; i < 10 && Battle.Consensus < 100; i++)
-                Do("button AddConsensus");
+            ToTheTop();
             Assert.Equal(Color.green, Scenes.taleCount.color);
             Assert.True(Battle.greenWin.activeSelf);
 
@@ -192,8 +191,7 @@ namespace Tests
             // Back into 1..99 cancels the countdown: the next one starts when the meter is back at the top.
             Match();
             Perfect();
-            for (int i = 0; i < 10 && Battle.Consensus < 100; i++)
-                Do("button AddConsensus");
+            ToTheTop();
             Defend(1);
             Battle.AddConsensus(-50);
             Defend(1);

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Character;
 using Core;
 using Example;
@@ -25,7 +24,6 @@ namespace Tests
         public static EDirection[] Prompts => Attacker.characterUIQueen.Select(p => p.GetComponent<BaseCharacter>().direction).ToArray();
         public static float MarkerX => Attacker.pointGo.transform.position.x;
         public static GameObject Flying => Attacker.characterQueen.Peek();
-
 
         public static string Do(string command) => Game.Do(command);
 
@@ -110,6 +108,13 @@ namespace Tests
         public static string Click(BubbleInstance bubble) =>
             Do(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", bubble.transform.position.x, bubble.transform.position.y));
 
+        /// <summary>Presses AddConsensus until the meter stands at 100.</summary>
+        public static void ToTheTop()
+        {
+            for (int i = 0; i < 10 && Battle.Consensus < 100; i++)
+                Do("button AddConsensus");
+        }
+
         /// <summary>Lets the game run while the defender pops each tale as it comes.</summary>
         public static void Defend(float seconds)
         {
@@ -131,7 +136,6 @@ namespace Tests
             }
         }
 
-        public static T Field<T>(object target, string name) =>
-            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        public static T Field<T>(object target, string name) => (T)Game.Field(target, name);
     }
 }
