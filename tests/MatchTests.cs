@@ -216,6 +216,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ANewMatchCancelsAPendingVerdict()
+        {
+            Match();
+            Perfect();
+            ToTheTop();
+            Defend(3);
+            Do("button StarGame");
+            Perfect();
+            ToTheTop();
+            Defend(10.4f);
+            Assert.False(Scenes.endUI.activeSelf);
+            Do("wait 0.2");
+            Assert.True(Scenes.endUI.activeSelf);
+        }
+
+        [Fact]
         public void PauseContinueAndRestart()
         {
             Match();

@@ -254,7 +254,8 @@ namespace Manager{
         }
 
         /// <summary>
-        /// The Start state launches the people spawn loop, stopping the one already running.
+        /// The Start state launches the people spawn loop, stopping the one already running, and
+        /// cancels a pending verdict.
         /// </summary>
         private void OnGameStateChange(EGameState state)
         {
@@ -264,6 +265,11 @@ namespace Manager{
                 if (_peopleActionCoroutine != null)
                 {
                     StopCoroutine(_peopleActionCoroutine);
+                }
+                if (_finishCheckCoroutine != null)
+                {
+                    StopCoroutine(_finishCheckCoroutine);
+                    _finishCheckCoroutine = null;
                 }
                 _peopleActionCoroutine = StartCoroutine(PeopleAction());
             }
