@@ -107,6 +107,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ACoolingItemButtonStaysOffWhenTheItemsChange()
+        {
+            Match();
+            Perfect();
+            Earn(0, 2);
+            var button = Field<UnityEngine.UI.Button>(Scenes.itemBoxes[0], "_btn");
+            Do("button RedEnvelope");
+            Earn(1, Battle.itemCount[1] + 1);
+            int envelopes = Battle.itemCount[0];
+            Assert.False(button.interactable);
+            Do("button RedEnvelope");
+            Assert.Equal(envelopes, Battle.itemCount[0]);
+        }
+
+        [Fact]
         public void RightClickUsesAReadyItem()
         {
             Match();

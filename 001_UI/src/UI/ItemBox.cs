@@ -57,7 +57,7 @@ namespace UI
         void OnRefresh()
         {
             _count.text = BattleManager.INSTANCE.itemCount[index].ToString();
-            _btn.interactable = BattleManager.INSTANCE.itemCount[index] > 0;
+            _btn.interactable = !_isCoolingDown && BattleManager.INSTANCE.itemCount[index] > 0;
         }
 
         private void StartCooldown()
