@@ -103,6 +103,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ANewMatchRaisesTheSpeedAtRoundThirteenAgain()
+        {
+            Match();
+            Perfect();
+            Do("key T");
+            Do(Wrong(Prompts[0]));
+            Do("button StarGame");
+            Do("key T");
+            Do(Wrong(Prompts[0]));
+            Assert.Equal(7, Attacker.pointGo.GetComponent<Rigidbody2D>().velocity.x, 3);
+        }
+
+        [Fact]
         public void RoundsSetThePromptCountAndMarkerSpeed()
         {
             Match();

@@ -531,6 +531,7 @@ namespace Manager {
             }
             this.characterQueen.Clear();
             pointSpeed = 6;
+            isSpeed = false;
             combo = 0;
             shandian.SetActive(false);
             gameModel = EGameModel.Normal;
