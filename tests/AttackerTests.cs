@@ -152,6 +152,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AMissHidesTheLightning()
+        {
+            Match();
+            Perfect();
+            Perfect();
+            Assert.True(Attacker.shandian.activeSelf);
+            Do(Wrong(Prompts[0]));
+            Assert.False(Attacker.shandian.activeSelf);
+        }
+
+        [Fact]
         public void JoyModeJudgesFlyingPromptsInThePerfectZone()
         {
             Match();

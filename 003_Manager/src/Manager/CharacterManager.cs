@@ -784,6 +784,7 @@ namespace Manager {
             {
                 comboo.SetActive(false);
                 huo.SetActive(false);
+                shandian.SetActive(false);
             }      
         }
     }
