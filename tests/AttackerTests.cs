@@ -18,6 +18,7 @@ namespace Tests
             Perfect();
             var prompts = Prompts;
             Assert.Equal(2, prompts.Length);
+            Assert.True(Attacker.shandian.activeSelf);
 
             Do(Key(prompts[0]));
             Assert.Equal(new[] { prompts[1] }, Prompts);
@@ -26,6 +27,7 @@ namespace Tests
             Assert.Equal(new[] { "KeyCode", "Missing" }, Clips(screen));
             Assert.Equal(2, KindWords(screen));
             Assert.Equal(0, Attacker.combo);
+            Assert.False(Attacker.shandian.activeSelf);
             Assert.Equal(2, Prompts.Length);
         }
 
@@ -100,15 +102,8 @@ namespace Tests
             Do(Wrong(Prompts[0]));
             Assert.Equal(4, Prompts.Length);
             Assert.Equal(7, Attacker.pointGo.GetComponent<Rigidbody2D>().velocity.x, 3);
-        }
 
-        [Fact]
-        public void ANewMatchRaisesTheSpeedAtRoundThirteenAgain()
-        {
-            Match();
-            Perfect();
-            Do("key T");
-            Do(Wrong(Prompts[0]));
+            // A new match raises the speed there again.
             Do("button StarGame");
             Do("key T");
             Do(Wrong(Prompts[0]));
@@ -149,17 +144,6 @@ namespace Tests
             Assert.True(Attacker.huo.activeSelf);
             Assert.False(Attacker.shandian.activeSelf);
             Assert.Equal(EGameModel.Joy, Attacker.gameModel);
-        }
-
-        [Fact]
-        public void AMissHidesTheLightning()
-        {
-            Match();
-            Perfect();
-            Perfect();
-            Assert.True(Attacker.shandian.activeSelf);
-            Do(Wrong(Prompts[0]));
-            Assert.False(Attacker.shandian.activeSelf);
         }
 
         [Fact]
