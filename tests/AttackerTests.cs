@@ -193,6 +193,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ARestartInJoyModeGivesPromptsAtOnce()
+        {
+            Match();
+            Perfect();
+            Do("key K");
+            Do("wait 2");
+            Do("button Pause");
+            Do("button Restart");
+            Assert.Equal(EGameModel.Normal, Attacker.gameModel);
+            Assert.Single(Prompts);
+            Assert.False(Attacker.perfectQTE.activeSelf);
+            var (prompt, marker) = (Attacker.characterUIQueen.Peek(), Attacker.pointGo);
+
+            // The old Joy timer would end here and refresh the set again.
+            Do("wait 3.2");
+            Assert.Equal(prompt, Attacker.characterUIQueen.Peek());
+            Assert.Equal(marker, Attacker.pointGo);
+        }
+
+        [Fact]
         public void TheTutorialRestartsOnAMistakeAndEndsOnThePerfect()
         {
             Match();

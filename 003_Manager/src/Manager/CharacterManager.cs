@@ -534,8 +534,8 @@ namespace Manager {
             isSpeed = false;
             combo = 0;
             shandian.SetActive(false);
-            gameModel = EGameModel.Normal;
-            Refesh();
+            StopAllCoroutines();
+            ChangeModel(EGameModel.Normal);
             redWin.SetActive(false);
             greenWin.SetActive(false);
         }
