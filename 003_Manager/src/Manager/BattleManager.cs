@@ -395,6 +395,9 @@ namespace Manager{
             // This stops the spawn loop, the end countdown and any running skill coroutines.
             // AsyncStopTime is started after this call so that it is not stopped as well.
             StopAllCoroutines();
+            Jinyan.SetActive(false);
+            _isAttackerFrozen=false;
+            EventManager.InvokeFreezeEvent(_isAttackerFrozen);
             EventManager.InvokeGameStateChangeEvent(_currentlyState);
             StartCoroutine(AsyncStopTime(1f));
         }
