@@ -62,7 +62,7 @@ namespace Tests
             var data = DataCenter.GetBubbleByID(Field<int>(tale, "_bubbleID"));
             Assert.True(data.isTale);
             Assert.Equal(1, Battle.TaleCount);
-            Assert.Contains(tale.transform.position.x, new[] { -8f, -4f, 0f, 4f });
+            Assert.Contains(tale.transform.position.x, new[] { -8f, -4f, 0f, 4f, 8f });
             Assert.Equal(1, tale.transform.position.y, 3);
             Assert.Equal(Color.red, Field<SpriteRenderer>(tale, "_borderSprite").color);
             Assert.Equal(data.info, Field<TMPro.TMP_Text>(tale, "_text").text);
@@ -72,6 +72,14 @@ namespace Tests
             var kind = Bubbles.First(b => !b.IsTale);
             Assert.Equal(Color.green, Field<SpriteRenderer>(kind, "_borderSprite").color);
             Assert.Equal(-10, kind.transform.position.x, 3);
+
+            // Words are queued on every person of the row, and the loop picks the last one too.
+            var row = Field<System.Collections.Generic.List<People>>(Battle, "_peoples");
+            Battle.AddBubble(true, 100);
+            Assert.All(row, p => Assert.True(Field<int>(p, "_taleCount") > 0));
+            row.Take(4).ToList().ForEach(p => p.ResetPeople());
+            int left = Field<int>(row[4], "_taleCount");
+            Assert.True(Until(() => Field<int>(row[4], "_taleCount") < left, 20));
         }
 
         [Fact]

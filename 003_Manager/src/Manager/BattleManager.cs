@@ -503,7 +503,7 @@ namespace Manager{
             while(true)
             {
                 yield return new WaitForSeconds(0.5f);
-                _peoples[UnityEngine.Random.Range(0, _peoples.Count-1)].SpawnBubble(1,false);
+                _peoples[UnityEngine.Random.Range(0, _peoples.Count)].SpawnBubble(1,false);
             }
         }
         
@@ -529,7 +529,7 @@ namespace Manager{
             // counter above still changes by that amount.
             for (; count-- > 0;)
             {
-                _peoples[UnityEngine.Random.Range(0, _peoples.Count-1)].AddOneBubble(isTale);
+                _peoples[UnityEngine.Random.Range(0, _peoples.Count)].AddOneBubble(isTale);
             }
         }
 
@@ -586,7 +586,7 @@ namespace Manager{
         /// <param name="hp"></param>
         public void BonousBubble(int hp)
         {
-            _peoples[UnityEngine.Random.Range(0, _peoples.Count-1)].SpawnBubble(hp,true);
+            _peoples[UnityEngine.Random.Range(0, _peoples.Count)].SpawnBubble(hp,true);
         }
         
         /// <summary>
