@@ -1,3 +1,4 @@
+using Manager;
 using UnityEngine;
 using Xunit;
 using static Tests.Play;
@@ -13,7 +14,12 @@ namespace Tests
             {
                 Menu();
                 Assert.StartsWith("scene GameScene01", Do("button " + button));
+                Do("wait 0");
             }
+
+            // The scenes loaded before leave no handlers on the static events.
+            foreach (System.Delegate e in new System.Delegate[] { EventManager.RefreshItemEvent, EventManager.GameStateChangeEvent, EventManager.ConsensusUpdateEvent })
+                Assert.All(e.GetInvocationList(), handler => Assert.True((Object)handler.Target != null));
         }
 
         [Fact]

@@ -38,11 +38,16 @@ namespace UI
 
              _mask.fillAmount = 0;
              
-             // Handlers are added but never removed, so they stay subscribed after this object is
-             // destroyed.
+             // Handlers are removed again in OnDestroy.
              EventManager.RefreshItemEvent += OnRefresh;
              EventManager.GameStateChangeEvent += OnGameStart;
              
+        }
+
+        private void OnDestroy()
+        {
+            EventManager.RefreshItemEvent -= OnRefresh;
+            EventManager.GameStateChangeEvent -= OnGameStart;
         }
 
         /// <summary>

@@ -81,6 +81,7 @@ namespace Manager{
         private void OnDestroy()
         {
             EventManager.GameStateChangeEvent -= OnGameStateChange;
+            EventManager.ConsensusUpdateEvent -= OnConsensusUpdate;
         }
 
         private void Update()
