@@ -69,6 +69,7 @@ namespace UI
         {
             if (!_isCoolingDown)
             {
+                StopAllCoroutines();
                 StartCoroutine(Cooldown());
             }
         }
