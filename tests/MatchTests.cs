@@ -77,9 +77,10 @@ namespace Tests
             var row = Field<System.Collections.Generic.List<People>>(Battle, "_peoples");
             Battle.AddBubble(true, 100);
             Assert.All(row, p => Assert.True(Field<int>(p, "_taleCount") > 0));
-            row.Take(4).ToList().ForEach(p => p.ResetPeople());
-            int left = Field<int>(row[4], "_taleCount");
-            Assert.True(Until(() => Field<int>(row[4], "_taleCount") < left, 20));
+            var last = row.Last();
+            row.Where(p => p != last).ToList().ForEach(p => p.ResetPeople());
+            int left = Field<int>(last, "_taleCount");
+            Assert.True(Until(() => Field<int>(last, "_taleCount") < left, 20));
         }
 
         [Fact]
