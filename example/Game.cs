@@ -106,9 +106,9 @@ namespace Example
                 + (Scenes.consensusAnimator.integers.TryGetValue("Consensus", out int c) ? c.ToString() : "-"));
             s.AppendLine($"tale {Shown(Scenes.taleCount)} | kind {Shown(Scenes.goodWordCount)}");
             s.AppendLine($"round {battle.Round} | combo {character.combo} | mode {character.gameModel}");
-            s.AppendLine("prompts [" + string.Join(" ", character.characterUIQueen.Select(p => p.GetComponent<BaseCharacter>().direction))
+            s.AppendLine("prompts [" + string.Join(" ", character.characterUIQueue.Select(p => p.GetComponent<BaseCharacter>().direction))
                 + "] | marker " + (character.pointGo != null ? "x " + Format(character.pointGo.transform.position.x) : "none"));
-            s.AppendLine("flying [" + string.Join(" ", character.characterQueen.Select(p => $"{p.GetComponent<BaseCharacter>().direction}@{Format(p.transform.position.x)}")) + "]");
+            s.AppendLine("flying [" + string.Join(" ", character.characterQueue.Select(p => $"{p.GetComponent<BaseCharacter>().direction}@{Format(p.transform.position.x)}")) + "]");
             foreach (var bubble in Object.FindObjectsOfType<BubbleInstance>())
                 s.AppendLine($"bubble {Field(bubble, "_bubbleID")} \"{((TMP_Text)Field(bubble, "_text")).text}\" {(bubble.IsTale ? "tale" : "kind")} hp {bubble.Hp} "
                     + $"at {Format(bubble.transform.position.x)} {Format(bubble.transform.position.y)}");

@@ -193,19 +193,19 @@ public class VolumeManager : MonoSingleton<VolumeManager>
         audioSoundSource.Play();
     }
 
-    public void PlayGoodClipClipSound()
+    public void PlayGoodClipSound()
     {
         audioSoundSource.clip = goodClip;
         audioSoundSource.Play();
     }
 
-    public void PlayPerfectClipClipSound()
+    public void PlayPerfectClipSound()
     {
         audioSoundSource.clip = perfectClip;
         audioSoundSource.Play();
     }
 
-    public void PlayMissingClipClipSound()
+    public void PlayMissingClipSound()
     {
         audioSoundSource.clip = missingClip;
         audioSoundSource.Play();

@@ -187,7 +187,7 @@ namespace Tests
 
             // After 5 s no prompt is fired; those past the missing zone are misses, then Normal returns.
             Until(() => Attacker.gameModel == EGameModel.Normal);
-            Assert.Empty(Attacker.characterQueen);
+            Assert.Empty(Attacker.characterQueue);
             Assert.True(Attacker.characterViewRoot.gameObject.activeSelf);
             Assert.Single(Prompts);
         }
@@ -204,11 +204,11 @@ namespace Tests
             Assert.Equal(EGameModel.Normal, Attacker.gameModel);
             Assert.Single(Prompts);
             Assert.False(Attacker.perfectQTE.activeSelf);
-            var (prompt, marker) = (Attacker.characterUIQueen.Peek(), Attacker.pointGo);
+            var (prompt, marker) = (Attacker.characterUIQueue.Peek(), Attacker.pointGo);
 
             // The old Joy timer would end here and refresh the set again.
             Do("wait 3.2");
-            Assert.Equal(prompt, Attacker.characterUIQueen.Peek());
+            Assert.Equal(prompt, Attacker.characterUIQueue.Peek());
             Assert.Equal(marker, Attacker.pointGo);
         }
 

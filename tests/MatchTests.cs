@@ -97,10 +97,10 @@ namespace Tests
             }
             Do("wait 0");
 
-            Battle.BonousBubble(5);
+            Battle.BonusBubble(5);
             var bubble = Bubbles.Single();
             Assert.Equal(5, bubble.Hp);
-            Assert.Equal(GameConstant.BONOUS_BUBBLE_ID, Field<int>(bubble, "_bubbleID"));
+            Assert.Equal(GameConstant.BONUS_BUBBLE_ID, Field<int>(bubble, "_bubbleID"));
             Assert.Equal(Color.yellow, Field<SpriteRenderer>(bubble, "_borderSprite").color);
             Assert.Equal(Color.yellow, Field<SpriteRenderer>(bubble, "_fillSprite").color);
         }
@@ -123,7 +123,7 @@ namespace Tests
 
             // Kind words that land in the same frame add 10 each.
             int kind = Sounds(screen).Count(s => s == "LargeBubbleSmaller_Bubble");
-            Assert.Equal(consensus - (id == GameConstant.BONOUS_BUBBLE_ID ? 20 : 10) + 10 * kind, Battle.Consensus);
+            Assert.Equal(consensus - (id == GameConstant.BONUS_BUBBLE_ID ? 20 : 10) + 10 * kind, Battle.Consensus);
             Assert.Contains("LargeBubbleBigger_Bubble", Sounds(screen));
             var explosions = Object.FindObjectsOfType<effectboom>();
             Assert.NotEmpty(explosions);
@@ -302,7 +302,7 @@ namespace Tests
         public void BubblesLoadFromDataAndAnUnknownIdThrows()
         {
             Assert.Equal(8, DataCenter.BubbleCount);
-            Assert.True(DataCenter.GetBubbleByID(GameConstant.BONOUS_BUBBLE_ID).isTale);
+            Assert.True(DataCenter.GetBubbleByID(GameConstant.BONUS_BUBBLE_ID).isTale);
             Assert.False(DataCenter.SpawnRandomBubble(false).isTale);
             Assert.Contains("9999", Assert.Throws<Exception>(() => DataCenter.GetBubbleByID(9999)).Message);
         }

@@ -21,9 +21,9 @@ namespace Tests
         public static BattleManager Battle => BattleManager.INSTANCE;
         public static CharacterManager Attacker => CharacterManager.INSTANCE;
         public static BubbleInstance[] Bubbles => Object.FindObjectsOfType<BubbleInstance>();
-        public static EDirection[] Prompts => Attacker.characterUIQueen.Select(p => p.GetComponent<BaseCharacter>().direction).ToArray();
+        public static EDirection[] Prompts => Attacker.characterUIQueue.Select(p => p.GetComponent<BaseCharacter>().direction).ToArray();
         public static float MarkerX => Attacker.pointGo.transform.position.x;
-        public static GameObject Flying => Attacker.characterQueen.Peek();
+        public static GameObject Flying => Attacker.characterQueue.Peek();
 
         public static string Do(string command) => Game.Do(command);
 
@@ -72,7 +72,7 @@ namespace Tests
         /// <summary>Presses the front flying prompt's arrow once it (9 a second) stands at x.</summary>
         public static string ArrowAt(float x)
         {
-            Until(() => Attacker.characterQueen.Count > 0 && Flying.transform.position.x >= x - 0.1f);
+            Until(() => Attacker.characterQueue.Count > 0 && Flying.transform.position.x >= x - 0.1f);
             return Do(Key(Flying.GetComponent<BaseCharacter>().direction));
         }
 

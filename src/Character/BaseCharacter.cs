@@ -21,7 +21,7 @@ namespace Character
         {
         }
 
-        public void SetShootSpped(float speed)
+        public void SetShootSpeed(float speed)
         {
             // If called before Start has run, rb is still unset, so look the body up here.
             if (rb == null)

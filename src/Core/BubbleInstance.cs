@@ -58,7 +58,7 @@ namespace Core
         {
             if (hp > 1) 
             {
-                _bubbleID = GameConstant.BONOUS_BUBBLE_ID;
+                _bubbleID = GameConstant.BONUS_BUBBLE_ID;
             }
 
             Bubble bubble = Manager.DataCenter.GetBubbleByID(bubbleID);

@@ -5,7 +5,7 @@ namespace Core
         /// <summary>
         /// 奖励大气泡的ID
         /// </summary>
-        public const int BONOUS_BUBBLE_ID = 1004;
+        public const int BONUS_BUBBLE_ID = 1004;
 
         public const string BUBBLE_PREFAB = "Prefabs/Bubble";
         public const string LUCKYMONEY_PREFAB = "Prefabs/LuckyMoney";

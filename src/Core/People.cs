@@ -53,16 +53,16 @@ namespace Core
         /// Fires one bubble and uses up one queued word; with an empty queue nothing fires unless
         /// the bubble is a bonus.
         /// </summary>
-        public void SpawnBubble(int hp = 1, bool isBonous = false)
+        public void SpawnBubble(int hp = 1, bool isBonus = false)
         {
-            if (_goodWordCount + _taleCount == 0 && !isBonous)
+            if (_goodWordCount + _taleCount == 0 && !isBonus)
             {
                 return;
             }
 
             Bubble newBubble = null;
             BubbleInstance bubbleInstance;
-            if (isBonous)
+            if (isBonus)
             {
                 // Runs the body exactly once.
                 do
@@ -74,7 +74,7 @@ namespace Core
                 // pick.
                 if (hp > 1)
                 {
-                    newBubble = Manager.DataCenter.GetBubbleByID(GameConstant.BONOUS_BUBBLE_ID);
+                    newBubble = Manager.DataCenter.GetBubbleByID(GameConstant.BONUS_BUBBLE_ID);
                     VolumeManager.Instance.PlayOneShotSFX("ShootBigBubble_Bubble");
                 }
                 else
@@ -122,7 +122,7 @@ namespace Core
                 }
                 else
                 {
-                    newBubble = Manager.DataCenter.GetBubbleByID(GameConstant.BONOUS_BUBBLE_ID);
+                    newBubble = Manager.DataCenter.GetBubbleByID(GameConstant.BONUS_BUBBLE_ID);
                     VolumeManager.Instance.PlayOneShotSFX("ShootBigBubble_Bubble");
                 }
             }

@@ -123,7 +123,7 @@ namespace Manager{
                         // whichever bubble type was clicked.
                         bubble.OnBubbleClicked();
                         _combo++;
-                        BonousItemCheck();
+                        BonusItemCheck();
                         _consensus++;
                         EventManager.InvokeConsensusUpdateEvent(_consensus);
                     }
@@ -205,7 +205,7 @@ namespace Manager{
         /// Indices 0, 1 and 2 map to the same item slots that ItemCheck and the right-click switch
         /// use. Any other index is ignored.
         /// </summary>
-        public void ChangCool(int index,bool val)
+        public void ChangeCool(int index,bool val)
         {
             switch (index)
             {
@@ -226,7 +226,7 @@ namespace Manager{
         /// Every fifth bubble click resets the combo and grants one item. Range(0,100) gives 0..99,
         /// so 0..59 gives item 0 (60%), 60..89 gives item 1 (30%) and 90..99 gives item 2 (10%).
         /// </summary>
-        private void BonousItemCheck()
+        private void BonusItemCheck()
         {
             if (_combo >= 5)
             {
@@ -585,7 +585,7 @@ namespace Manager{
         /// 生成人物气泡
         /// </summary>
         /// <param name="hp"></param>
-        public void BonousBubble(int hp)
+        public void BonusBubble(int hp)
         {
             _peoples[UnityEngine.Random.Range(0, _peoples.Count)].SpawnBubble(hp,true);
         }

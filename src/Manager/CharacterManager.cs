@@ -32,12 +32,12 @@ namespace Manager {
         /// Front of the queue is always the oldest flying prompt, so ExceedDecision and QTEDecision
         /// only ever judge Peek().
         /// </summary>
-        public Queue<GameObject> characterQueen = new Queue<GameObject>();
+        public Queue<GameObject> characterQueue = new Queue<GameObject>();
         /// <summary>
         /// Holds the unanswered Normal-mode prompts in spawn order; Space is judged only once this
         /// is empty.
         /// </summary>
-        public Queue<GameObject> characterUIQueen = new Queue<GameObject>();
+        public Queue<GameObject> characterUIQueue = new Queue<GameObject>();
 
 
         public GameObject perfectQTE;
@@ -242,16 +242,16 @@ namespace Manager {
             ziti.GetComponent<Animator>().SetTrigger("combo");
             if (gameModel == EGameModel.Normal)
             {
-                if (characterUIQueen.Count > 0)
+                if (characterUIQueue.Count > 0)
                 {
                     if (Chongkai == false)
                     {
-                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
+                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipSound();
                         missing.GetComponent<Animator>().SetTrigger("active");
                         BattleManager.INSTANCE.AddBubble(false, 2);
                         combo = 0;
                         Destroy(pointGo);
-                        Refesh();
+                        Refresh();
                     }
                     else
                     {
@@ -264,7 +264,7 @@ namespace Manager {
                     // Perfect
                     if (pointGo.transform.position.x >= timePerfectQTE.bounds.min.x && pointGo.transform.position.x <= timePerfectQTE.bounds.max.x)
                     {
-                        MonoSingleton<VolumeManager>.Instance.PlayPerfectClipClipSound();
+                        MonoSingleton<VolumeManager>.Instance.PlayPerfectClipSound();
                         perfect.GetComponent<Animator>().SetTrigger("active");
                         // Only a Perfect advances the round, which raises both prompt count and
                         // marker speed.
@@ -290,19 +290,19 @@ namespace Manager {
                         // bubbles.
                         BattleManager.INSTANCE.AddBubble(true, GetKeyNum() * 2);
                         Destroy(pointGo);
-                        Refesh();
+                        Refresh();
                     }
                     // Good
                     else if (pointGo.transform.position.x >= timeGoodQTE.bounds.min.x && pointGo.transform.position.x <= timeGoodQTE.bounds.max.x)
                     {
                         if (Chongkai == false)
                         {
-                            MonoSingleton<VolumeManager>.Instance.PlayGoodClipClipSound();
+                            MonoSingleton<VolumeManager>.Instance.PlayGoodClipSound();
                             good.GetComponent<Animator>().SetTrigger("active");
                             combo=0;
                             BattleManager.INSTANCE.AddBubble(true, GetKeyNum() * 2);
                             Destroy(pointGo);
-                            Refesh();
+                            Refresh();
                         }
                         else
                         {
@@ -315,12 +315,12 @@ namespace Manager {
                     {
                         if(Chongkai==false)
                         {
-                            MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
+                            MonoSingleton<VolumeManager>.Instance.PlayMissingClipSound();
                             missing.GetComponent<Animator>().SetTrigger("active");
                             BattleManager.INSTANCE.AddBubble(false, 2);
                             combo = 0;
                             Destroy(pointGo);
-                            Refesh();
+                            Refresh();
                         }
                         else
                         {
@@ -343,14 +343,14 @@ namespace Manager {
                     UnityEngine.Debug.Log("发射5条气泡");
                     for (int i = 0; i < 5; i++)
                     {
-                        BattleManager.INSTANCE.BonousBubble(1);
+                        BattleManager.INSTANCE.BonusBubble(1);
                         ylff.GetComponent<Animator>().SetTrigger("active");
                     }
                     break;
                 case 1:
                     // 发射一个大气泡
                     UnityEngine.Debug.Log("超大气泡");
-                    BattleManager.INSTANCE.BonousBubble(5);
+                    BattleManager.INSTANCE.BonusBubble(5);
                     yyzd.GetComponent<Animator>().SetTrigger("active");
                     break;
                 case 2:
@@ -398,7 +398,7 @@ namespace Manager {
         private IEnumerator WaitCharacter()
         {
             // 等在场景中无角色时执行
-            while (characterQueen.Count>0)
+            while (characterQueue.Count>0)
             {
                 yield return new WaitForSeconds(0.01f);
             }
@@ -410,7 +410,7 @@ namespace Manager {
             missingQTE.SetActive(false);
             QTESprite.SetActive(false);
             gameModel = EGameModel.Normal;
-            Refesh();
+            Refresh();
         }
 
         /// <summary>
@@ -440,12 +440,12 @@ namespace Manager {
                 {
                     if (Chongkai == false)
                     {
-                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
+                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipSound();
                         missing.GetComponent<Animator>().SetTrigger("active");
                         BattleManager.INSTANCE.AddBubble(false, 2);
                         combo = 0;
                         Destroy(pointGo);
-                        Refesh();
+                        Refresh();
                     }
                     else
                     {
@@ -461,16 +461,16 @@ namespace Manager {
         /// </summary>
         private void ExceedDecision()
         {
-            if (characterQueen.Count > 0)
+            if (characterQueue.Count > 0)
             {
-                if (characterQueen.Peek().transform.position.x >= missingMaxX)
+                if (characterQueue.Peek().transform.position.x >= missingMaxX)
                 {
                     //missing
                     if (Chongkai == false)
                     {
-                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
+                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipSound();
                         missing.GetComponent<Animator>().SetTrigger("active");
-                        Destroy(characterQueen.Dequeue());
+                        Destroy(characterQueue.Dequeue());
                     }
                     else
                     {
@@ -487,22 +487,22 @@ namespace Manager {
         private void StaticQTEDecision(EDirection inputDirection)
         {
             MonoSingleton<VolumeManager>.Instance.PlayKeyCodeClipSound();
-            if (characterUIQueen.Count > 0)
+            if (characterUIQueue.Count > 0)
             {
-                if (inputDirection == characterUIQueen.Peek().GetComponent<Character.BaseCharacter>().direction)
+                if (inputDirection == characterUIQueue.Peek().GetComponent<Character.BaseCharacter>().direction)
                 {
                     //删除箭头
-                    characterUIQueen.Dequeue().GetComponent<Animator>().SetTrigger("right");
+                    characterUIQueue.Dequeue().GetComponent<Animator>().SetTrigger("right");
                 }
                 else
                 {
                     if (Chongkai == false)
                     {
-                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
+                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipSound();
                         missing.GetComponent<Animator>().SetTrigger("active");
                         combo = 0;
                         BattleManager.INSTANCE.AddBubble(false, 2);
-                        Refesh();
+                        Refresh();
                     }
                     else
                     {
@@ -515,7 +515,7 @@ namespace Manager {
         /// <summary>
         /// Clears prompts and marker, then spawns a new set sized for the current round.
         /// </summary>
-        public void Refesh()
+        public void Refresh()
         {
             Clear(new Action(() => GenerateCharacter()));
         }
@@ -529,7 +529,7 @@ namespace Manager {
                     Destroy(item.gameObject);
                 }
             }
-            this.characterQueen.Clear();
+            this.characterQueue.Clear();
             pointSpeed = 6;
             isSpeed = false;
             combo = 0;
@@ -544,9 +544,9 @@ namespace Manager {
         /// Destroy takes effect at frame end, so children still exist when the callback spawns new
         /// ones; the UI queue is cleared first so only the new set is judged.
         /// </summary>
-        public void Clear(Action compelte = null)
+        public void Clear(Action complete = null)
         {
-            this.characterUIQueen.Clear();
+            this.characterUIQueue.Clear();
             if (this.characterViewRoot.childCount > 0)
             {
                 foreach (Transform item in characterViewRoot)
@@ -555,7 +555,7 @@ namespace Manager {
                 }
             }
             Destroy(pointGo);
-            compelte?.Invoke();
+            complete?.Invoke();
         }
 
         /// <summary>
@@ -565,27 +565,27 @@ namespace Manager {
         private void QTEDecision(EDirection inputDirection)
         {
             MonoSingleton<VolumeManager>.Instance.PlayKeyCodeClipSound();
-            if (characterQueen.Count > 0)
+            if (characterQueue.Count > 0)
             {
-                if (inputDirection == characterQueen.Peek().GetComponent<Character.BaseCharacter>().direction)
+                if (inputDirection == characterQueue.Peek().GetComponent<Character.BaseCharacter>().direction)
                 {
-                    if (characterQueen.Peek().transform.position.x >= perfectMinX && characterQueen.Peek().transform.position.x <= perfectMaxX)
+                    if (characterQueue.Peek().transform.position.x >= perfectMinX && characterQueue.Peek().transform.position.x <= perfectMaxX)
                     {
                         //perfect
-                        MonoSingleton<VolumeManager>.Instance.PlayPerfectClipClipSound();
+                        MonoSingleton<VolumeManager>.Instance.PlayPerfectClipSound();
                         for (int i = 0; i < 2; i++)
                         {
-                            BattleManager.INSTANCE.BonousBubble(1);
+                            BattleManager.INSTANCE.BonusBubble(1);
                         }
-                        Destroy(characterQueen.Dequeue());
+                        Destroy(characterQueue.Dequeue());
                     }
-                    else if (characterQueen.Peek().transform.position.x >= goodMinX && characterQueen.Peek().transform.position.x <= goodMaxX)
+                    else if (characterQueue.Peek().transform.position.x >= goodMinX && characterQueue.Peek().transform.position.x <= goodMaxX)
                     {
                         if (Chongkai == false)
                         {
-                            MonoSingleton<VolumeManager>.Instance.PlayGoodClipClipSound();
-                            BattleManager.INSTANCE.BonousBubble(1);
-                            Destroy(characterQueen.Dequeue());
+                            MonoSingleton<VolumeManager>.Instance.PlayGoodClipSound();
+                            BattleManager.INSTANCE.BonusBubble(1);
+                            Destroy(characterQueue.Dequeue());
                         }
                         else
                         {
@@ -599,9 +599,9 @@ namespace Manager {
                         //missing
                         if (Chongkai == false)
                         {
-                            MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
+                            MonoSingleton<VolumeManager>.Instance.PlayMissingClipSound();
                             missing.GetComponent<Animator>().SetTrigger("active");
-                            Destroy(characterQueen.Dequeue());
+                            Destroy(characterQueue.Dequeue());
                         }
                         else
                         {
@@ -614,9 +614,9 @@ namespace Manager {
                     //missing
                     if (Chongkai == false)
                     {
-                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipClipSound();
+                        MonoSingleton<VolumeManager>.Instance.PlayMissingClipSound();
                         missing.GetComponent<Animator>().SetTrigger("active");
-                        Destroy(characterQueen.Dequeue());
+                        Destroy(characterQueue.Dequeue());
                     }
                     else
                     {
@@ -643,7 +643,7 @@ namespace Manager {
         private void StartGame()
         {
             isGameing = true;
-            Refesh();
+            Refresh();
         }
 
         private void ExitGame()
@@ -667,7 +667,7 @@ namespace Manager {
                     //生成逻辑
                     int num = UnityEngine.Random.Range(0, characterUIArrays.Length);
                     GameObject gameObject = Instantiate(characterUIArrays[num], characterViewRoot);
-                    characterUIQueen.Enqueue(gameObject);
+                    characterUIQueue.Enqueue(gameObject);
                 }
                 PointShoot();
             }
@@ -682,8 +682,8 @@ namespace Manager {
                 nextFire = Time.time + fireRate;
                 int num = UnityEngine.Random.Range(0, characterArrays.Length);
                 GameObject characterObjFly = Instantiate(characterArrays[num], transform.position, transform.rotation,flyCharacterViewRoot);
-                characterObjFly.GetComponent<Character.BaseCharacter>().SetShootSpped(9);
-                characterQueen.Enqueue(characterObjFly);
+                characterObjFly.GetComponent<Character.BaseCharacter>().SetShootSpeed(9);
+                characterQueue.Enqueue(characterObjFly);
             }
         }
         #endregion

@@ -83,7 +83,7 @@ namespace UI
             _isCoolingDown = true;
             _btn.interactable = false; // 设置按钮不可按下
             
-            BattleManager.INSTANCE.ChangCool(index, true);
+            BattleManager.INSTANCE.ChangeCool(index, true);
 
             float timer = 0;
             while (timer < _cooldownDuration)
@@ -92,7 +92,7 @@ namespace UI
                 timer += Time.deltaTime;
                 yield return null; // 等待下一帧
             }
-            BattleManager.INSTANCE.ChangCool(index, false);
+            BattleManager.INSTANCE.ChangeCool(index, false);
             _mask.fillAmount = 0; // 重置Image遮罩
             // Compares the displayed text, so the button only re-enables when the last refresh
             // showed stock.

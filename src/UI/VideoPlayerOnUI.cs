@@ -37,11 +37,11 @@ namespace UI
         /// </summary>
         private void OnEnable()
         {
-            EventManager.PlayEndVideoEvent += PlayerGameEndVideo;
+            EventManager.PlayEndVideoEvent += PlayGameEndVideo;
         }
         private void OnDisable()
         {
-            EventManager.PlayEndVideoEvent -= PlayerGameEndVideo;
+            EventManager.PlayEndVideoEvent -= PlayGameEndVideo;
         }
 
         public void PlayVideo()
@@ -49,7 +49,7 @@ namespace UI
             videoPlayer.Play();
         }
 
-        public void PlayerGameEndVideo(bool isWin)
+        public void PlayGameEndVideo(bool isWin)
         {
             if (videoPlayer == null)
                 return;
