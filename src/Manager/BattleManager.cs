@@ -40,7 +40,7 @@ namespace Manager{
         [SerializeField] private Transform _luckyMoneySpawnPoint;
         
         [SerializeField] private List<TMP_Text> _numbers;
-        private EGameState _currentlyState;
+        private EGameState _currentState;
         
         private int _goodWordCount = 0;
         private int _taleCount = 0;
@@ -134,11 +134,11 @@ namespace Manager{
             // not cooling down. Nothing happens if none qualifies.
             if (Input.GetMouseButtonDown(1))
             {
-                int[] x = ItemCheck();
-                if (x.Length != 0)
+                int[] usableItems = ItemCheck();
+                if (usableItems.Length != 0)
                 {
-                    int r= UnityEngine.Random.Range(0, x.Length);
-                    switch (x[r])
+                    int r= UnityEngine.Random.Range(0, usableItems.Length);
+                    switch (usableItems[r])
                     {
                         case 0:
                             LiuDeHua();
@@ -166,7 +166,7 @@ namespace Manager{
         /// <returns></returns>
         int[] ItemCheck()
         {
-            List<int> x=new List<int>();
+            List<int> usableItems=new List<int>();
             for (int i = 0; i < itemCount.Length; i++)
             {
                 if (itemCount[i] > 0)
@@ -176,25 +176,25 @@ namespace Manager{
                         case 0:
                             if (!isHBCool)
                             {
-                                x.Add(i);
+                                usableItems.Add(i);
                             }
                             break;
                         case 1:
                             if (!isHJCool)
                             {
-                                x.Add(i);
+                                usableItems.Add(i);
                             }
                             break;
                         case 2:
                             if (!isJYCool)
                             {
-                                x.Add(i);
+                                usableItems.Add(i);
                             }
                             break;
                     }
                 }
             }
-            return x.ToArray();
+            return usableItems.ToArray();
         }
 
         public bool isHBCool;
@@ -287,7 +287,7 @@ namespace Manager{
             _consensus = 50;
             EventManager.InvokeGameStateChangeEvent(EGameState.Start);
             EventManager.InvokeRefreshItemEvent();
-            _currentlyState = EGameState.Gaming;
+            _currentState = EGameState.Gaming;
             _animatorF.gameObject.SetActive(true);
             _animatorT.Play("telangpu");
             _animatorF.Play("Idle");
@@ -317,7 +317,7 @@ namespace Manager{
             _consensus = 50;
             EventManager.InvokeGameStateChangeEvent(EGameState.Start);
             EventManager.InvokeRefreshItemEvent();
-            _currentlyState = EGameState.Gaming;
+            _currentState = EGameState.Gaming;
             _animatorF.gameObject.SetActive(true);
             _animatorT.Play("telangpu");
             _animatorF.Play("Idle");
@@ -357,8 +357,8 @@ namespace Manager{
         public void ContinueGame()
         {
             Time.timeScale = 1;
-            _currentlyState=EGameState.Gaming;
-            EventManager.InvokeGameStateChangeEvent(_currentlyState);
+            _currentState=EGameState.Gaming;
+            EventManager.InvokeGameStateChangeEvent(_currentState);
         }
 
         /// <summary>
@@ -367,13 +367,13 @@ namespace Manager{
         public void PauseGame()
         {
             Time.timeScale = 0;
-            _currentlyState=EGameState.Pause;
-            EventManager.InvokeGameStateChangeEvent(_currentlyState);
+            _currentState=EGameState.Pause;
+            EventManager.InvokeGameStateChangeEvent(_currentState);
         }
 
         public void EndGame(EEndType endType)
         {
-            _currentlyState = EGameState.End;
+            _currentState = EGameState.End;
             
             _animatorF.gameObject.SetActive(false);
             _goodWordCount = 0;
@@ -399,7 +399,7 @@ namespace Manager{
             Jinyan.SetActive(false);
             _isAttackerFrozen=false;
             EventManager.InvokeFreezeEvent(_isAttackerFrozen);
-            EventManager.InvokeGameStateChangeEvent(_currentlyState);
+            EventManager.InvokeGameStateChangeEvent(_currentState);
             StartCoroutine(AsyncStopTime(1f));
         }
 
@@ -422,7 +422,7 @@ namespace Manager{
             if (!_wlLock && (_consensus <= 0 || _consensus >= 100))
             {
                 // 且终局锁关闭，启用终局判定时间
-                if (_currentlyState is EGameState.Gaming)
+                if (_currentState is EGameState.Gaming)
                 {
                     _wlLock = true;
                     //启用协程，判定10秒是否会恢复到正常气泡度，否则则触发终局判定
@@ -434,7 +434,7 @@ namespace Manager{
             // the indicator animation.
             if (_wlLock && _consensus >0 && _consensus<100)
             {
-                if (_currentlyState is EGameState.Gaming)
+                if (_currentState is EGameState.Gaming)
                 {
                     _wlLock = false;
                     if (_finishCheckCoroutine != null)
@@ -482,12 +482,12 @@ namespace Manager{
         void WinOrLose()
         {
             //任然超过阈值，方可判定
-            if (_consensus <= 0 && _currentlyState is EGameState.Gaming)
+            if (_consensus <= 0 && _currentState is EGameState.Gaming)
             {
                 VolumeManager.Instance.PlayOneShotSFX("Boom_Bubble");
                 EndGame(EEndType.Fail);
             }
-            else if(_consensus>=100 && _currentlyState is EGameState.Gaming)
+            else if(_consensus>=100 && _currentState is EGameState.Gaming)
             {
                 VolumeManager.Instance.PlayOneShotSFX("Smaller_Bubble");
                 EndGame(EEndType.Win);

@@ -142,9 +142,9 @@ namespace Manager {
             EventManager.GameStateChangeEvent -= OnGameStateChange;
             EventManager.FreezeEvent -= OnChangeFreeze;
         }
-        private void OnChangeFreeze(bool res)
+        private void OnChangeFreeze(bool isFrozen)
         {
-            isFreeze = res;
+            isFreeze = isFrozen;
         }
 
 

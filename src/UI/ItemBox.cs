@@ -40,20 +40,20 @@ namespace UI
              
              // Handlers are removed again in OnDestroy.
              EventManager.RefreshItemEvent += OnRefresh;
-             EventManager.GameStateChangeEvent += OnGameStart;
+             EventManager.GameStateChangeEvent += OnGameStateChange;
              
         }
 
         private void OnDestroy()
         {
             EventManager.RefreshItemEvent -= OnRefresh;
-            EventManager.GameStateChangeEvent -= OnGameStart;
+            EventManager.GameStateChangeEvent -= OnGameStateChange;
         }
 
         /// <summary>
         /// Any game state change clears the mask and flag, but a running coroutine keeps going.
         /// </summary>
-        void OnGameStart(EGameState state)
+        void OnGameStateChange(EGameState state)
         {
             _mask.fillAmount = 0;
             _isCoolingDown = false;
