@@ -46,8 +46,8 @@ namespace Core
             if (collision.CompareTag("LargeBubble"))
             {
                 Bubble bubble = Manager.DataCenter.GetBubbleByID(_bubbleID);
-                // The second argument is true only for bubble ID 1004.
-                Manager.BattleManager.INSTANCE.BubbleBoom(bubble.isTale, _bubbleID == 1004);
+                // The second argument is true only for the bonus bubble.
+                Manager.BattleManager.INSTANCE.BubbleBoom(bubble.isTale, _bubbleID == GameConstant.BONUS_BUBBLE_ID);
 
                 Boom();
             }

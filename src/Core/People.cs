@@ -41,8 +41,7 @@ namespace Core
 
         public void SpawnGoodBubble()
         {
-            Bubble newBubble = null;
-            newBubble = Manager.DataCenter.SpawnRandomBubble(false);
+            Bubble newBubble = Manager.DataCenter.SpawnRandomBubble(false);
             BubbleInstance bubbleInstance = Instantiate(AssetsLibrary.LoadResource<BubbleInstance>(GameConstant.BUBBLE_PREFAB));
             bubbleInstance.InitBubble(newBubble.id, 1);
             bubbleInstance.transform.position = _spawnPos.position;
@@ -64,11 +63,7 @@ namespace Core
             BubbleInstance bubbleInstance;
             if (isBonus)
             {
-                // Runs the body exactly once.
-                do
-                {
-                    newBubble = Manager.DataCenter.SpawnRandomBubble(true);
-                } while (false);
+                newBubble = Manager.DataCenter.SpawnRandomBubble(true);
 
                 // With more than one hit point the bonus bubble definition replaces the random
                 // pick.
@@ -91,7 +86,7 @@ namespace Core
                     // the else branch always runs.
                     if (UnityEngine.Random.Range(0, 1) > 0)
                     {
-                        newBubble = Manager.DataCenter.SpawnRandomBubble(_goodWordCount <= 0 ? true : false);
+                        newBubble = Manager.DataCenter.SpawnRandomBubble(_goodWordCount <= 0);
                         if (_goodWordCount > 0)
                         {
                             _goodWordCount--;

@@ -102,7 +102,7 @@ namespace Manager{
             // Normalized time is animIndex/101, so the clip never reaches its very end: 50 gives
             // about 0.495 and 100 gives about 0.990. Consensus is clamped to 0..100 first because
             // it can run past either end.
-            _animator.Play("ColorChange",-1,(float)animIndex/ (float)(100 + 1));
+            _animator.Play("ColorChange",-1,(float)animIndex/ (100 + 1));
             // Runs every frame, so the end check starts in the same frame consensus first reaches
             // 0 or 100.
             CheckState();
@@ -111,7 +111,7 @@ namespace Manager{
             {
                 Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 mousePos.z = 0;
-                RaycastHit2D hit = Physics2D.Raycast((Vector2)mousePos, Vector2.zero);
+                RaycastHit2D hit = Physics2D.Raycast(mousePos, Vector2.zero);
 
                 if (hit.collider != null)
                 {
@@ -236,12 +236,11 @@ namespace Manager{
                 // 定义占比分配
                 int itemType = 0;
 
-                int tempRN = rn;
-                if (tempRN < 60)  // 60% 触发 Type A
+                if (rn < 60)  // 60% 触发 Type A
                 {
                     itemType = 0;  // Type A
                 }
-                else if (tempRN >= 60 && tempRN < 90)  // 30% 触发 Type B
+                else if (rn >= 60 && rn < 90)  // 30% 触发 Type B
                 {
                     itemType = 1;  // Type B
                 }
@@ -621,8 +620,7 @@ namespace Manager{
                     {
                         yield return new WaitForSeconds(0.1f);
                         LuckyMoney luckyMoney = Instantiate(AssetsLibrary.LoadResource<LuckyMoney>(GameConstant.LUCKYMONEY_PREFAB));
-                        Vector2 dir;
-                        dir = GetSweepingDirection(6, i); // 正向扫射
+                        Vector2 dir = GetSweepingDirection(6, i); // 正向扫射
                         luckyMoney.transform.position = _luckyMoneySpawnPoint.position;
                         luckyMoney.Shoot(dir); // 发射子弹
                     }
@@ -633,8 +631,7 @@ namespace Manager{
                     {
                         yield return new WaitForSeconds(0.1f);
                         LuckyMoney luckyMoney = Instantiate(AssetsLibrary.LoadResource<LuckyMoney>(GameConstant.LUCKYMONEY_PREFAB));
-                        Vector2 dir;
-                        dir = GetSweepingDirection(6, i); // 反向扫射
+                        Vector2 dir = GetSweepingDirection(6, i); // 反向扫射
                         luckyMoney.transform.position = _luckyMoneySpawnPoint.position;
                         luckyMoney.Shoot(dir); // 发射子弹
                     }

@@ -517,7 +517,7 @@ namespace Manager {
         /// </summary>
         public void Refresh()
         {
-            Clear(new Action(() => GenerateCharacter()));
+            Clear(GenerateCharacter);
         }
 
         public void GameRestart()

@@ -46,8 +46,7 @@ namespace Manager
         public static Bubble SpawnRandomBubble(bool isTale)
         {
             Bubble b = null;
-            int count = 1;
-            while (count > 0)
+            while (true)
             {
                 b = _BUBBLE_ARRAY.bubbleList[UnityEngine.Random.Range(0, _BUBBLE_ARRAY.bubbleList.Count)];
                 if (b.isTale == isTale)
@@ -55,7 +54,6 @@ namespace Manager
                     return b;
                 }
             }
-            return null;
         }
     }
 }
