@@ -42,7 +42,7 @@ namespace Manager
         /// <summary>
         /// 随机生成一个泡泡
         /// </summary>
-        /// <param name="isTale">生成的泡泡是不是宝可梦泡泡</param>
+        /// <param name="isTale">生成的泡泡是不是谣言</param>
         public static Bubble SpawnRandomBubble(bool isTale)
         {
             Bubble b = null;
