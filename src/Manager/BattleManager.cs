@@ -395,9 +395,7 @@ namespace Manager{
             // This stops the spawn loop, the end countdown and any running skill coroutines.
             // AsyncStopTime is started after this call so that it is not stopped as well.
             StopAllCoroutines();
-            Jinyan.SetActive(false);
-            _isAttackerFrozen=false;
-            EventManager.InvokeFreezeEvent(_isAttackerFrozen);
+            EndFreeze();
             EventManager.InvokeGameStateChangeEvent(_currentState);
             StartCoroutine(AsyncStopTime(1f));
         }
@@ -702,6 +700,15 @@ namespace Manager{
             _isAttackerFrozen = true;
             EventManager.InvokeFreezeEvent(_isAttackerFrozen);
             yield return new WaitForSeconds(frozenTime);
+            EndFreeze();
+        }
+
+        /// <summary>
+        /// Hides Jinyan and gives the attacker the keys back; EndGame calls it too, since it stops
+        /// a running FreezeAttacker.
+        /// </summary>
+        private void EndFreeze()
+        {
             Jinyan.SetActive(false);
             _isAttackerFrozen=false;
             EventManager.InvokeFreezeEvent(_isAttackerFrozen);
