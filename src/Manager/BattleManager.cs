@@ -266,11 +266,7 @@ namespace Manager{
                 {
                     StopCoroutine(_peopleActionCoroutine);
                 }
-                if (_finishCheckCoroutine != null)
-                {
-                    StopCoroutine(_finishCheckCoroutine);
-                    _finishCheckCoroutine = null;
-                }
+                CancelFinishCheck();
                 _peopleActionCoroutine = StartCoroutine(PeopleAction());
             }
             
@@ -434,13 +430,21 @@ namespace Manager{
                 if (_currentState is EGameState.Gaming)
                 {
                     _wlLock = false;
-                    if (_finishCheckCoroutine != null)
-                    {
-                        StopCoroutine(_finishCheckCoroutine);
-                        _finishCheckCoroutine = null;
-                    }
+                    CancelFinishCheck();
                     _animatorF.Play("Idle");
                 }
+            }
+        }
+
+        /// <summary>
+        /// Stops a pending verdict countdown, if one is running.
+        /// </summary>
+        private void CancelFinishCheck()
+        {
+            if (_finishCheckCoroutine != null)
+            {
+                StopCoroutine(_finishCheckCoroutine);
+                _finishCheckCoroutine = null;
             }
         }
         
